@@ -165,6 +165,7 @@ public class ConnectManager : MonoBehaviour {
         Debug.Log("----------------------onNativeTaskSuccess--" + jo.ToString());
         var task_type = jo["task_type"].str;
         var pos = jo["pos"].str;
+        ConditionUpdate(pos, task_type, (s) => { GameMain.GetInstance().RefreshAllUI(); }, (s) => { });
     }
 
     /// <summary>
@@ -188,7 +189,12 @@ public class ConnectManager : MonoBehaviour {
    
     public void RunTurntable()
     {
-        Constant.GetEventKay();
+        string url = "turntable/run";
+        JSONObject js = new JSONObject();
+        var eventKay = Constant.GetEventKay();
+        Handlers.AddStaticListener(eventKay, (s) => { RunTurntableSuccessCallback(s); }, (s) => { RunTurntableFailCallback(s); });
+        js.AddField("handler", eventKay);
+        SentManager.GetInstance().PostRequest(url, js);
     }
 
 
@@ -256,6 +262,7 @@ public class ConnectManager : MonoBehaviour {
 
         js.AddField("type", "special");
         js.AddField("handler", eventKay);
+        Handlers.AddStaticListener(eventKay, (s) => { RequestActivePersmissionSuccessCallback(s); }, (s) => { RequestActivePersmissionFailCallback(s); }, js);
         SentManager.RequestActivePersmission(pos, eventKay);
     }
 
@@ -568,8 +575,8 @@ public class ConnectManager : MonoBehaviour {
     public void ClientConfigFailCallback(params object[] ags)
     {
         Debug.Log(ags[0]);
-        // On failure, null is passed so the game can continue without server config.
-        GameMain.GetInstance().ClientConfigCallback(null);
+        // On failure, an empty config is passed so the game can continue without server config.
+        GameMain.GetInstance().ClientConfigCallback(new JSONObject());
     }
 
 

@@ -111,10 +111,9 @@ public class DataManager
 
         for (int i = 0; i < s1.Length; i++)
         {
-            // Drops the last character of every line, on the assumption that lines end in "\r\n".
-            // A line without "\r", usually the last one, loses real data, and an empty line
-            // throws.
-            s1[i] = s1[i].Substring(0, s1[i].Length - 1);
+            // Lines may end in "\r\n"; only a trailing "\r" is dropped.
+            if (s1[i].EndsWith("\r"))
+                s1[i] = s1[i].Substring(0, s1[i].Length - 1);
             string[] s2 = s1[i].Split('\t');
             List<string> list1 = new List<string>();
 

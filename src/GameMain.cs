@@ -194,6 +194,8 @@ public class GameMain : MonoBehaviour
         mainCanvas.transform.Find("WithdrawUI").GetComponent<WithdrawUI>().Init();
         mainCanvas.transform.Find("TaskUI").GetComponent<TaskUI>().Init();
         mainCanvas.transform.Find("WithdrawalsRecordUI").GetComponent<WithdrawalsRecordUI>().Init();
+        mainCanvas.transform.Find("TurntableRecordUI").GetComponent<TurntableRecordUI>().Init();
+        mainCanvas.transform.Find("TurntableHelpUI").GetComponent<TurntableHelpUI>().Init();
         GameObject.Find("ConnectManager").GetComponent<SentManager>().Init();
         GameObject.Find("ConnectManager").GetComponent<ConnectManager>().Init();
         mainCanvas.transform.Find("HelpUI").GetComponent<HelpUI>().Init();

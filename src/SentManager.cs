@@ -165,7 +165,7 @@ public class SentManager : MonoBehaviour
     public static void RequestActivePersmission(string pos, string handler)
     {
         AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
-        bridge.CallStatic("requestActivePersmission", pos);
+        bridge.CallStatic("requestActivePersmission", pos, handler);
     }
 
     public bool IsLogin()
