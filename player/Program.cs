@@ -194,7 +194,18 @@ public static class Program
         GameObject root = GameObject.Find(parts[0]);
         if (root == null) return null;
         Transform t = root.transform;
-        for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);
+        for (int i = 1; i < parts.Length && t != null; i++)
+        {
+            // "name#N": the Nth (from 0) child of that name, for rows that share a name (e.g. list clones).
+            int k = parts[i].LastIndexOf('#');
+            if (k > 0 && int.TryParse(parts[i].Substring(k + 1), out int n))
+            {
+                Transform hit = null;
+                foreach (Transform c in t) if (c.name == parts[i].Substring(0, k) && n-- == 0) { hit = c; break; }
+                t = hit;
+            }
+            else t = t.Find(parts[i]);
+        }
         return t == null ? null : t.gameObject;
     }
 

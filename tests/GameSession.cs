@@ -8,7 +8,7 @@ using System.Threading;
 
 public sealed class GameSession : IDisposable
 {
-    readonly List<string> lines = new List<string>();
+    readonly List<string> lines = new List<string>(), serverLines = new List<string>();
     readonly Process server;
     Process player;
     public readonly string DataDir, Url;
@@ -25,7 +25,7 @@ public sealed class GameSession : IDisposable
         while ((l = server.StandardOutput.ReadLine()) != null && !l.StartsWith("listening on ")) { }
         if (l == null) throw new Exception("server did not start");
         Url = l.Substring("listening on ".Length).Trim();
-        new Thread(() => { while (server.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+        new Thread(() => { for (string s; (s = server.StandardOutput.ReadLine()) != null;) lock (serverLines) serverLines.Add(s); }) { IsBackground = true }.Start();
         StartPlayer();
     }
 
@@ -56,6 +56,9 @@ public sealed class GameSession : IDisposable
 
     /// <summary>All lines printed so far.</summary>
     public string Output { get { lock (lines) return string.Join("\n", lines); } }
+
+    /// <summary>The server's lines so far ("[server] route -> code").</summary>
+    public string ServerOutput { get { lock (serverLines) return string.Join("\n", serverLines); } }
 
     public bool HasExited(int waitMs) => player.WaitForExit(waitMs);
 

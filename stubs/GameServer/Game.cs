@@ -21,6 +21,7 @@ public sealed class Game
         ["diamonds_per_yuan"] = "10000", ["spins"] = "5", ["sign_days"] = "7", ["review_seconds"] = "60",
     };
     int S(string k) => int.Parse(set[k]);
+    public string Setting(string k) => set.TryGetValue(k, out string v) ? v : "";
 
     // user state
     int stage, totalDiamond, usedDiamond, cashCents, helpCount, payTicket, visits, keySeq, spinSeq;

@@ -2,7 +2,8 @@
 // POST /<route> with a JSON body (the game's params_data) answers {"code":..,"msg":..,"data":..} from Game.
 // GET /res/Versions.txt, /res/<folder> (zip of a folder under src/Bundles) and /res/avatar.png serve the bundles.
 // Args: --port N (0 = a free port), --bundles DIR (default: src/Bundles found by walking up),
-//       --set key=value (overrides a setting of Game, e.g. --set withdraw_stage=3).
+//       --set key=value (overrides a setting of Game, e.g. --set withdraw_stage=3; fail_routes=r1,r2 answers those
+//       routes with HTTP 500; token_expired=1 takes every request as not logged in).
 // Login: the shell stand-in sends the user's token in the HTTP header "token" (a body field "token" is also read);
 // a non-empty token means a logged-in user.
 using System;
@@ -107,7 +108,7 @@ public static class Program
                 string method = first[0], path = Uri.UnescapeDataString(first[1].Split('?')[0]).TrimStart('/');
                 headers.TryGetValue("token", out string token);
                 var (status, type, bytes) = Route(method, path, Encoding.UTF8.GetString(body), token, game);
-                string header = "HTTP/1.1 " + status + (status == 200 ? " OK" : status == 404 ? " Not Found" : " Bad Request") +
+                string header = "HTTP/1.1 " + status + (status == 200 ? " OK" : status == 404 ? " Not Found" : status == 500 ? " Internal Server Error" : " Bad Request") +
                     "\r\nContent-Type: " + type + "\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n";
                 stream.Write(Encoding.ASCII.GetBytes(header));
                 if (method != "HEAD") stream.Write(bytes);
@@ -135,7 +136,8 @@ public static class Program
         catch (JsonException) { p = null; }
         if (p == null) return (400, "text/plain", Encoding.UTF8.GetBytes("body is not a JSON object"));
         if (string.IsNullOrEmpty(token)) token = p["token"] is JsonValue tv && tv.TryGetValue(out string ts) ? ts : null;
-        JsonObject answer = game.Handle(path, p, !string.IsNullOrEmpty(token));
+        if (Array.IndexOf(game.Setting("fail_routes").Split(','), path) >= 0) return (500, "text/plain", Encoding.UTF8.GetBytes("failed: " + path));
+        JsonObject answer = game.Handle(path, p, !string.IsNullOrEmpty(token) && game.Setting("token_expired") != "1");
         Console.WriteLine("[server] " + path + " -> " + answer["code"]);
         Console.Out.Flush();
         return (200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(answer.ToJsonString(Json)));
