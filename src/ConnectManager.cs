@@ -999,7 +999,7 @@ public class ConnectManager : MonoBehaviour {
         Debug.Log("-------------------PayStartSuccessCallback   "+ags[0]);
 		JSONObject js = new JSONObject((string)ags[0]);
 		// The server message is shown for every reply code, before the code is handled.
-		SentManager.GetInstance().ShowToastMsg(js["msg"].ToString());
+		SentManager.GetInstance().ShowToastMsg(js["msg"].str);
 		switch(int.Parse(js["code"].ToString()))
 		{
 			case 0:

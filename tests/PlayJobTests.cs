@@ -166,7 +166,7 @@ public class PlayJobTests
         Click(g, "Canvas/lowBar/myButton");
         Shown(g, "Canvas/WithdrawUI/lists", "新人专享");
         LogIn(g, "Canvas/WithdrawUI/withdrawButton");                 // pay/start answers 20513: sign in again
-        Assert.Matches("\\[toast\\] \"?请先登录", g.Output);
+        Assert.Contains("[toast] 请先登录", g.Output);
     }
 
     [Fact]
