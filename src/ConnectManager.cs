@@ -201,6 +201,12 @@ public class ConnectManager : MonoBehaviour {
     public void RunTurntableSuccessCallback(params object[] ags)
     {
         Debug.Log(ags[0]);
+        JSONObject js = new JSONObject((string)ags[0]);
+        if (int.Parse(js["code"].ToString()) == 0)
+        {
+            GameCtrl.GetInstance().OpenTurntableCompleteUI();
+            GameCtrl.GetInstance().turntableCompleteUI.GetComponent<TurntableCompleteUI>().Init(js["data"]);
+        }
     }
 
     public void RunTurntableFailCallback(params object[] ags)

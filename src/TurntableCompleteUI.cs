@@ -129,10 +129,12 @@ public class TurntableCompleteUI : MonoBehaviour
     public void OnClickMore()
     {
         ConnectManager.GetInstance().TaskVideo(pos);
+        GameCtrl.GetInstance().CloseTurntableCompleteUI();
     }
 
     public void OnClickNomal()
     {
         ConnectManager.GetInstance().Reward(pos);
+        GameCtrl.GetInstance().CloseTurntableCompleteUI();
     }
 }

@@ -305,7 +305,7 @@ public class PageJobTests
         Shown(g, "Canvas/WXLoadingUI", "wxButton");
     }
 
-    [Fact] // job 15, issue 5 items 1 and 3
+    [Fact] // job 15, issue 5 items 1 and 3, issue 8
     public void LuckyWheel_OpenRuleRecordResetAddressSpinAndClose()
     {
         using var g = Open();
@@ -329,8 +329,17 @@ public class PageJobTests
         Click(g, "Canvas/TurntableResetUI/panel/closeButton");
         Hidden(g, "Canvas/TurntableResetUI");
         Assert.Contains("[toast] 碎片不足，请继续努力", Click(g, W + "/addressButton"));
+        const string C = "Canvas/TurntableCompleteUI/panel", D = "Canvas/diamond/diamondText";
+        Click(g, W + "/turntable/playButton"); // prizes in turn: 20, then 200
+        Assert.Contains("\"x20\"", Shown(g, C, "normalButton")); // reward type 2: the normal claim shows after 2 s
+        Click(g, C + "/normalButton");
+        Hidden(g, C);
+        Shown(g, D, "\"20\"");
         Click(g, W + "/turntable/playButton");
-        Printed(g, "turntable/run -> 0", 1, true);
+        Shown(g, C, "\"x200\"");
+        Click(g, C + "/playVideoButton");
+        Hidden(g, C);
+        Shown(g, D, "\"420\""); // 200 x rate 2
         Click(g, W + "/closeButton");
         Hidden(g, W);
         Shown(g, "Canvas/GameMenu");
