@@ -183,9 +183,8 @@ public class DataManager
                 break;
             }
         }
-        // An unknown code leaves findInt at 0, so the header row's third column is returned
-        // instead of null.
-        return outlist[findInt][2];
+        // An unknown code leaves findInt at 0 (the header row), so null is returned.
+        return findInt == 0 ? null : outlist[findInt][2];
     }
 
     public static void LoadAllLevelData()

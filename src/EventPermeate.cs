@@ -20,8 +20,9 @@ public class EventPermeate : MonoBehaviour, IPointerClickHandler, IPointerDownHa
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        // A click is sent as submit and then as click, so a target handling both reacts twice.
-        PassEvent(eventData, ExecuteEvents.submitHandler);
+        // Submit goes only to a target that takes no click, so a button reacts once a click.
+        if (target1 == null || target1.GetComponent<IPointerClickHandler>() == null)
+            PassEvent(eventData, ExecuteEvents.submitHandler);
         PassEvent(eventData, ExecuteEvents.pointerClickHandler);
     }
 

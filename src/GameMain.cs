@@ -391,6 +391,7 @@ public class GameMain : MonoBehaviour
      delegate (string error) {
          Debug.LogError(error);
          Debug.LogWarning("The ChunkManager can't download versions. This will disable cache on bundle versions.");
+         LoadBundles(jo["data"]["stages"]);
      });
 
     }
@@ -1141,7 +1142,7 @@ public class GameMain : MonoBehaviour
                         {
                             float quality1 = t1.transform.parent.GetComponent<RectTransform>().rect.width * t1.transform.parent.GetComponent<RectTransform>().rect.height;
                             float quality2 = t2.transform.parent.GetComponent<RectTransform>().rect.width * t2.transform.parent.GetComponent<RectTransform>().rect.height;
-                            GameCtrl.GetInstance().PlayMergeEffect(t2.transform.parent.position + (t1.transform.parent.position - t2.transform.parent.position) * quality2 / (quality1 + quality2));
+                            GameCtrl.GetInstance().PlayMergeEffect(t2.transform.parent.position + (t1.transform.parent.position - t2.transform.parent.position) * quality1 / (quality1 + quality2));
                         }
                         // The groups are merged only when the tiles coincide within 0.01.
                         // CheckSuccess then counts the remaining top-level children, so a puzzle

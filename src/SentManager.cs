@@ -58,6 +58,7 @@ public class SentManager : MonoBehaviour
             startTime = Time.time - startTime;
             Debug.Log("WWW加载用时:" + startTime);
         }
+        www.Dispose();
     }
 
     public static void RemoveCount(string pos)
@@ -336,7 +337,7 @@ public class SentManager : MonoBehaviour
     {
         WWW w = new WWW(url);
         yield return w;
-        if (w.isDone)
+        if (w.isDone && string.IsNullOrEmpty(w.error))
         {
             byte[] bytes = w.bytes;
             int length = bytes.Length;
@@ -371,19 +372,19 @@ public class SentManager : MonoBehaviour
         sw.Dispose();
     }
 
-    public void LoadObjFromLocal(Sprite sp)
+    public void LoadObjFromLocal(Action<Sprite> onComplete)
     {
         // Always loads the fixed file "1.jpg" from persistentDataPath.
-        StartCoroutine(LoadObjFromLocal(sp, Application.persistentDataPath, "1.jpg")); 
+        StartCoroutine(LoadObjFromLocal(onComplete, Application.persistentDataPath, "1.jpg")); 
     }
 
     /// <summary>
     /// 加载本地图片
     /// </summary>
-    IEnumerator LoadObjFromLocal(Sprite sp, string path, string name)
+    IEnumerator LoadObjFromLocal(Action<Sprite> onComplete, string path, string name)
     {
         string url = null;
-        url = "jar:file://" + path + "/" + name;
+        url = "file://" + path + "/" + name;
 
         WWW w = new WWW(url);
         yield return w;
@@ -395,15 +396,13 @@ public class SentManager : MonoBehaviour
         }
         else if(w.isDone)
         {
-            // The new sprite is assigned only to the parameter copy, so the caller's reference
-            // does not change.
-            sp = Sprite.Create(w.texture,new Rect(0,0,w.texture.width , w.texture.height),new Vector2(0.5f,0.5f));  
+            onComplete(Sprite.Create(w.texture,new Rect(0,0,w.texture.width , w.texture.height),new Vector2(0.5f,0.5f)));  
         }
     }
 
     /// <summary>
-    /// The response is merged into the request object under "data" and forwarded to the GameObject
-    /// named "ConnectManager" on both success and failure.
+    /// The response is merged into the request object under "data" (the error text under "error" on
+    /// failure) and forwarded to the GameObject named "ConnectManager" on both success and failure.
     /// </summary>
     public IEnumerator SendPost(string url, JSONObject data = null, string successCallback = null, string failCallback = null)
     {
@@ -429,12 +428,11 @@ public class SentManager : MonoBehaviour
         }
         else
         {
-            // On failure the error text itself is parsed as JSON, so the "data" field holds
-            // whatever the parser makes of that message.
-            JSONObject jOData = new JSONObject(unityWeb.error);
-            data.AddField("data", jOData);
+            // On failure the error text goes under "error", as the shell reports an unreachable server.
+            data.AddField("error", unityWeb.error);
             GameObject.Find("ConnectManager").SendMessage("OnMessageReceive", data.ToString());
         }
+        unityWeb.Dispose();
 
 
 

@@ -304,9 +304,8 @@ public class TaskUI : MonoBehaviour {
         Debug.Log("----------------------- 13 vlg.transform.childCount " + vlg.transform.childCount);
         Vector2 v2 = vlg.GetComponent<RectTransform>().sizeDelta;
         // Height = (spacing + first child's height) * visible rows + 100 padding; e.g. spacing 10,
-        // row 150, 6 rows gives 1060. Needs at least one child, since GetChild(0) throws on an
-        // empty list.
-        v2.y = (vlg.spacing + vlg.transform.GetChild(0).GetComponent<RectTransform>().rect.height) * childCount + 100;
+        // row 150, 6 rows gives 1060. An empty list is the padding alone.
+        v2.y = vlg.transform.childCount == 0 ? 100 : (vlg.spacing + vlg.transform.GetChild(0).GetComponent<RectTransform>().rect.height) * childCount + 100;
         vlg.GetComponent<RectTransform>().sizeDelta = v2;
 
     }

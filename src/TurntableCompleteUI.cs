@@ -53,6 +53,7 @@ public class TurntableCompleteUI : MonoBehaviour
     public void Init(JSONObject jo)
     {
         Debug.Log(jo);
+        LeanTween.cancel(gameObject);
 
         if (btnText != null)
         {
@@ -91,9 +92,8 @@ public class TurntableCompleteUI : MonoBehaviour
                 // Type 2 leaves the player no way out for 2 seconds, until the normal button
                 // appears below.
                 closeBtn.gameObject.SetActive(false);
-                // The delayed call is not cancelled, so it still fires if the popup closes or Init
-                // runs again within 2 seconds.
-                LeanTween.delayedCall(2, delegate {
+                // The delayed call is tied to this popup, and the next Init cancels it.
+                LeanTween.delayedCall(gameObject, 2, delegate {
                     nomalBtn.gameObject.SetActive(true);
                 });
                 break;

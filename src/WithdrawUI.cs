@@ -171,8 +171,10 @@ public class WithdrawUI : MonoBehaviour
             ConnectManager.GetInstance().LoginWX();
             return;
         }
-        // Needs RefreshWithdraw to have run and an item to be selected. The ticket check comes
-        // before any request is sent.
+        // Needs RefreshWithdraw to have run; with no item selected nothing is sent. The ticket
+        // check comes before any request is sent.
+        if (lastRMBItem == null)
+            return;
         if(int.Parse(withdraData["data"]["my"]["pay_ticket"].ToString()) < lastRMBItem.GetComponent<RMBItem>().payTicket){
             
 

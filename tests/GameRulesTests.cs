@@ -113,7 +113,7 @@ public class TableRulesTests
         new DataManager();
         Assert.Equal("请先登录微信", DataManager.GetErrorData("20513"));
         Assert.Equal("成功", DataManager.GetErrorData("0"));
-        Assert.Equal("message", DataManager.GetErrorData("424242")); // unknown: header's message column
+        Assert.Null(DataManager.GetErrorData("424242")); // unknown: not the header's message column
         DataManager.LoadString("id\n1", "levelData_usa");
         Assert.True(DataManager.GetList("errorData", out var list) && list.Count > 2);
         Assert.False(DataManager.GetList("levelData", out _));

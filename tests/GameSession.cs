@@ -14,9 +14,13 @@ public sealed class GameSession : IDisposable
     public readonly string DataDir, Url;
     readonly bool ownDir;
 
+    readonly string playerArgs;
+
     /// <param name="serverArgs">extra server arguments, e.g. "--set withdraw_stage=3"</param>
-    public GameSession(string dataDir = null, string serverArgs = "")
+    /// <param name="playerArgs">extra player arguments, e.g. "--debug" (logs and exceptions printed)</param>
+    public GameSession(string dataDir = null, string serverArgs = "", string playerArgs = "")
     {
+        this.playerArgs = playerArgs;
         ownDir = dataDir == null;
         DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "gs-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataDir);
@@ -39,7 +43,7 @@ public sealed class GameSession : IDisposable
 
     void StartPlayer()
     {
-        player = Start("Player.dll", $"--server {Url} --data \"{DataDir}\"", Add);
+        player = Start("Player.dll", $"--server {Url} --data \"{DataDir}\" {playerArgs}", Add);
         WaitFor("ready", 0, 60);
     }
 

@@ -237,6 +237,23 @@ public class PageJobTests
         Assert.Contains("[toast] 提现券不足，还差3张", Click(g, "Canvas/WithdrawUI/withdrawButton"));
     }
 
+    [Fact] // job 12, issue 12 find 5
+    public void WithdrawPage_NoItemChosen_WithdrawSendsNothingAndDoesNotThrow()
+    {
+        using var g = new GameSession(serverArgs: "--set show_protocol=0 --set order_times=0", playerArgs: "--debug");
+        Loaded(g);
+        Click(g, "Canvas/lowBar/myButton");
+        Click(g, "Canvas/WithdrawUI/userInfoPanel/loginWXButton");
+        Printed(g, "[login] WeChat sign-in as Player1");
+        Loaded(g);
+        Click(g, "Canvas/lowBar/myButton");
+        Shown(g, "Canvas/WithdrawUI/lists/rmbList1/rmb3", "withdrawn"); // every ordered item used up: no default
+        Click(g, "Canvas/WithdrawUI/withdrawButton");
+        g.Send("wait 0.5");
+        Assert.DoesNotContain("[exception]", g.Output);
+        Assert.DoesNotContain("pay/start", g.ServerOutput);
+    }
+
     [Fact] // job 13
     public void WithdrawalRecords_EmptyViewPagesColoursAndClose()
     {

@@ -273,10 +273,10 @@ public class PlayJobTests
         Assert.Contains("第6关", g.Send("show Canvas/GameMenu/levelText")); // skip rebuilds this level (OnClickJumpOver)
     }
 
-    [Fact]
-    public void ClientConfigFails_TheStartGoesOnWithoutServerConfig()
+    [Fact] // issue 12 find 7: without Versions.txt the bundles load uncached
+    public void ClientConfigAndVersionsFail_TheStartGoesOnWithoutThem()
     {
-        using var g = new GameSession(serverArgs: "--set fail_routes=client/conf");
+        using var g = new GameSession(serverArgs: "--set fail_routes=client/conf,res/Versions.txt");
         Assert.Equal(4, Parts(Loaded(g)).Count);
         Assert.Contains("not active", g.Send("show Canvas/ProtectionGuidelinesUI")); // show_protocol=1 was not read
         Assert.Contains("[toast] HTTP 500 client/conf", g.Output);

@@ -65,8 +65,8 @@ public class ShellJobTests
         Assert.Equal("1/1", web.Find("progressText").GetComponent<Text>().text); // the task page shows it done
     }
 
-    [Fact] // job 19
-    public void SendPostLoadImageByUrlAndGetImageTalkToTheServer()
+    [Fact] // job 19, issue 12 finds 4, 6, 8
+    public void SendPostLoadImageByUrlGetImageAndLoadObjFromLocal()
     {
         using var live = new Live(false);
         SentManager s = SentManager.GetInstance();
@@ -75,7 +75,8 @@ public class ShellJobTests
         var js = new JSONObject();
         js.AddField("handler", key);
         s.StartCoroutine(s.SendPost(live.Url + "user/visit", js));
-        Sprite sprite = null;
+        Sprite sprite = null, local = null;
+        s.GetImage(live.Url + "res/missing.png"); // a 404 page is not saved as the image
         s.LoadImageByURL(live.Url + "res/avatar.png", sp => sprite = sp);
         s.GetImage(live.Url + "res/avatar.png");
         string file = Path.Combine(Application.persistentDataPath, "avatar.png");
@@ -85,6 +86,11 @@ public class ShellJobTests
         Assert.Equal("1", data["data"]["visits"].ToString());
         Assert.Equal(new Rect(0, 0, 64, 64), sprite.rect);
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file).Take(4));
+        File.Copy(file, Path.Combine(Application.persistentDataPath, "1.jpg")); // the saved image, read back
+        s.LoadObjFromLocal(sp => local = sp);
+        Assert.True(live.Until(() => local != null), live.Out);
+        Assert.Equal(new Rect(0, 0, 64, 64), local.rect);
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "missing.png")));
     }
 
     [Fact] // job 20 (GetErrorData: TableRulesTests)
@@ -114,7 +120,7 @@ public class ShellJobTests
         permeate.target2 = GameObject.Find("Canvas/b2");
         foreach (float x in new[] { 240f, 840f, 540f }) // over b1, over b2, over neither (screen px)
             ExecuteEvents.Execute(mask, new PointerEventData(EventSystem.current) { position = new Vector2(x, 960) }, ExecuteEvents.pointerClickHandler);
-        Assert.Equal(2, clicks1); // submit and click both reach it, as the code's comment says
+        Assert.Equal(1, clicks1); // once a click, though a button takes submit too
         Assert.Equal(0, clicks2);
 
         var cube = new GameObject("Cube");

@@ -19,6 +19,7 @@ public sealed class Game
         ["rate_count"] = "10", ["daily_stage_rewards"] = "100", ["red_first"] = "1", ["red_every"] = "3",
         ["red_newbie_cents"] = "30", ["red_video_cents"] = "10", ["red_newbie_diamond"] = "100", ["red_video_diamond"] = "50",
         ["diamonds_per_yuan"] = "10000", ["spins"] = "5", ["sign_days"] = "7", ["review_seconds"] = "60",
+        ["order_times"] = "1", // how often each ordered (newbie) pay item may be taken
     };
     int S(string k) => int.Parse(set[k]);
     public string Setting(string k) => set.TryGetValue(k, out string v) ? v : "";
@@ -406,7 +407,7 @@ public sealed class Game
     }
 
     int ItemTimes((int id, int cents, int ticket, int times, int weigh, string mode) it) =>
-        it.times < 0 ? -1 : Math.Max(0, it.times - payUsed.GetValueOrDefault(it.id));
+        it.times < 0 ? -1 : Math.Max(0, (it.mode == "order" ? S("order_times") : it.times) - payUsed.GetValueOrDefault(it.id));
 
     JsonObject PayList()
     {

@@ -3,7 +3,7 @@
 // GET /res/Versions.txt, /res/<folder> (zip of a folder under src/Bundles) and /res/avatar.png serve the bundles.
 // Args: --port N (0 = a free port), --bundles DIR (default: src/Bundles found by walking up),
 //       --set key=value (overrides a setting of Game, e.g. --set withdraw_stage=3; fail_routes=r1,r2 answers those
-//       routes with HTTP 500; token_expired=1 takes every request as not logged in).
+//       routes (or res/ paths such as res/Versions.txt) with HTTP 500; token_expired=1 takes every request as not logged in).
 // Login: the shell stand-in sends the user's token in the HTTP header "token" (a body field "token" is also read);
 // a non-empty token means a logged-in user.
 using System;
@@ -122,6 +122,7 @@ public static class Program
 
     static (int, string, byte[]) Route(string method, string path, string body, string token, Game game)
     {
+        if (Array.IndexOf(game.Setting("fail_routes").Split(','), path) >= 0) return (500, "text/plain", Encoding.UTF8.GetBytes("failed: " + path));
         if (path.StartsWith("res/") && (method == "GET" || method == "HEAD"))
         {
             string name = path.Substring(4);
@@ -136,7 +137,6 @@ public static class Program
         catch (JsonException) { p = null; }
         if (p == null) return (400, "text/plain", Encoding.UTF8.GetBytes("body is not a JSON object"));
         if (string.IsNullOrEmpty(token)) token = p["token"] is JsonValue tv && tv.TryGetValue(out string ts) ? ts : null;
-        if (Array.IndexOf(game.Setting("fail_routes").Split(','), path) >= 0) return (500, "text/plain", Encoding.UTF8.GetBytes("failed: " + path));
         JsonObject answer = game.Handle(path, p, !string.IsNullOrEmpty(token) && game.Setting("token_expired") != "1");
         Console.WriteLine("[server] " + path + " -> " + answer["code"]);
         Console.Out.Flush();

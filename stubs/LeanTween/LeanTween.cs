@@ -53,6 +53,14 @@ public static class LeanTween
         return Add(d);
     }
 
+    /// <summary>Calls `callback` after `delayTime` seconds; cancel(gameObject) removes it.</summary>
+    public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback)
+    {
+        LTDescr d = new LTDescr(LTDescr.Kind.DelayedCall, gameObject, delayTime);
+        d.setOnComplete(callback);
+        return Add(d);
+    }
+
     /// <summary>Moves the object's localPosition along a Catmull-Rom path; path[0] and path[last] are control points only.</summary>
     public static LTDescr moveSplineLocal(GameObject gameObject, Vector3[] path, float time)
     {

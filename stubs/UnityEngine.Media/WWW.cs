@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): WWW, a download over real HTTP (loopback only) or from a
-// file:// / jar:file:// URL. `yield return www` waits until it is done (done in a later frame).
+// file:// URL (a jar:file:// one fails: no packaged archive here). `yield return www` waits until it is done (done in a later frame).
 using System;
 using System.Text;
 using UnityEngine.Networking;

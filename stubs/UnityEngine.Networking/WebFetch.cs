@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Networking): the transfer shared by UnityWebRequest and WWW.
 // Real HTTP through HttpClient on a background task (loopback hosts only, by the team's rule);
-// file:// and jar:file:// URLs read the file. The result is handed to the main thread with EngineHost.Post,
+// file:// URLs read the file; a jar:file:// URL names an entry inside a packaged archive (the APK), which
+// is not here, so it fails as a missing file. The result is handed to the main thread with EngineHost.Post,
 // so it becomes visible in a later frame.
 using System;
 using System.Collections.Generic;
@@ -72,13 +73,13 @@ namespace UnityEngine.Networking
             return r;
         }
 
-        // The local path of a file:// or jar:file:// URL, else null.
+        // The local path of a file:// URL ("" for a jar:file:// one: no archive here), else null.
         internal static string FilePath(string url)
         {
             if (url == null) return null;
-            foreach (string prefix in new[] { "jar:file://", "file://" })
-                if (url.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
-                    return Uri.UnescapeDataString(url.Substring(prefix.Length));
+            if (url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase)) return "";
+            if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                return Uri.UnescapeDataString(url.Substring("file://".Length));
             return null;
         }
     }
