@@ -48,9 +48,7 @@ public static class LeanTween
     /// <summary>Calls `callback` after `delayTime` seconds.</summary>
     public static LTDescr delayedCall(float delayTime, Action callback)
     {
-        LTDescr d = new LTDescr(LTDescr.Kind.DelayedCall, null, delayTime);
-        d.setOnComplete(callback);
-        return Add(d);
+        return delayedCall(null, delayTime, callback);
     }
 
     /// <summary>Calls `callback` after `delayTime` seconds; cancel(gameObject) removes it.</summary>
