@@ -94,10 +94,10 @@ public class ConnectManager : MonoBehaviour {
             // fails, only a toast is shown and the entry stays registered.
             switch (hs.type)
             {
-                case "ad":
-                case "adset":
-                case "share":
-                case "special":
+                case Constant.ConditionType.ad:
+                case Constant.ConditionType.adset:
+                case Constant.ConditionType.share:
+                case Constant.ConditionType.special:
                     // With no stored request data these types have no pos to confirm, so nothing
                     // further runs for the reply.
                     if(hs.data != null)
@@ -175,7 +175,7 @@ public class ConnectManager : MonoBehaviour {
     public void ConditionUpdate(string pos, string type, Action<string> successCallback, Action<string> failCallback)
     {
         Debug.Log("-------------------ConditionUpdate-pos-" + pos + "  type " + type);
-        string url = "condition/update";
+        string url = Constant.CONDITION_UPDATE;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { successCallback(s); }, (s) => { failCallback(s); });
@@ -266,7 +266,7 @@ public class ConnectManager : MonoBehaviour {
         js.AddField("pos", pos);
         var eventKay = Constant.GetEventKay();
 
-        js.AddField("type", "special");
+        js.AddField("type", Constant.ConditionType.special);
         js.AddField("handler", eventKay);
         Handlers.AddStaticListener(eventKay, (s) => { RequestActivePersmissionSuccessCallback(s); }, (s) => { RequestActivePersmissionFailCallback(s); }, js);
         SentManager.RequestActivePersmission(pos, eventKay);
@@ -288,7 +288,7 @@ public class ConnectManager : MonoBehaviour {
         JSONObject js = new JSONObject();
         js.AddField("pos", pos);
         var eventKay = Constant.GetEventKay();
-        js.AddField("type", "adset");
+        js.AddField("type", Constant.ConditionType.adset);
         js.AddField("handler", eventKay);
         // Registered with type "adset", so the reply goes through condition/update before this
         // success callback runs.
@@ -314,7 +314,7 @@ public class ConnectManager : MonoBehaviour {
     public void GetRedEnvelope()
     {
         Debug.Log("----------------GetRedEnvelope");
-        string url = "user/redpacket/get";
+        string url = Constant.USER_REDPACKET_GET;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { GetRedEnvelopeSuccessCallback(s); }, (s) => { GetRedEnvelopeFailCallback(s); });
@@ -351,7 +351,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void PromptItemAdd()
     {
-		string url = "user/item/add";
+		string url = Constant.ITEMADD;
 		JSONObject js = new JSONObject();
 		var eventKay = Constant.GetEventKay();
 		Handlers.AddStaticListener (eventKay, (s) => {PromptItemAddSuccessCallback (s); }, (s) => {PromptItemAddFailCallback(s);});
@@ -389,7 +389,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void PromptItemUse()
     {
-		string url = "user/item/use";
+		string url = Constant.ITEMUSE;
 		JSONObject js = new JSONObject();
 		var eventKay = Constant.GetEventKay();
 		Handlers.AddStaticListener (eventKay, (s) => {PromptItemUseSuccessCallback (s); }, (s) => {PromptItemUseFailCallback(s);});
@@ -427,7 +427,7 @@ public class ConnectManager : MonoBehaviour {
        
         Debug.Log("-----------------------------GameWin server id "+id);
 
-        string url = "stage/success";
+        string url = Constant.GAMEWIN;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { GameWinSuccessCallback(s); }, (s) => { GameWinFailCallback(s); });
@@ -458,7 +458,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void LoadTaskData()
     {
-        string url = "task/list";
+        string url = Constant.TASKLIST;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { LoadTaskDataSuccessCallback(s); }, (s) => { LoadTaskDataFailCallback(s); });
@@ -486,7 +486,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void GetVisit()
     {
-        string url = "user/visit";
+        string url = Constant.VISIT;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { VisitSuccessCallback(s); }, (s) => { VisitFailCallback(s); });
@@ -554,7 +554,7 @@ public class ConnectManager : MonoBehaviour {
 
     public void ClientConfig()
     {
-        string url = "client/conf";
+        string url = Constant.CONFIG;
         JSONObject js = new JSONObject();
         // The server answers with config for this client version.
         js.AddField("version_code", GameMain.GetInstance().Version);
@@ -592,7 +592,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void LoadGameData()
     {
-        string url = "user/game";
+        string url = Constant.GAMEDATA;
 		JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { LoadGameDataSuccessCallback(s); }, (s) => { LoadGameDataFailCallback(s); });
@@ -619,7 +619,7 @@ public class ConnectManager : MonoBehaviour {
     public void LoadLevelList(int m_stage)
     {
         Debug.Log("---------------SSSStart Load Game Data  m_stage "+m_stage);
-        string url = "stage/list";
+        string url = Constant.LEVELLIST;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { LoadLevelListSuccessCallback(s); }, (s) => { LoadLevelListFailCallback(s); });
@@ -673,7 +673,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void GetVersion()
     {
-        string url = "client/version";
+        string url = Constant.VERSION;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { VersionSuccessCallback(s); }, (s) => { VersionFailCallback(s); });
@@ -693,7 +693,7 @@ public class ConnectManager : MonoBehaviour {
 
     public void OpenSpecialTask()
     {
-        string url = "tool/openspecial";
+        string url = Constant.TOOL_OPENSPECIAL;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { OpenSpecialTaskSuccessCallback(s); }, (s) => { OpenSpecialTaskFailCallback(s); });
@@ -742,7 +742,7 @@ public class ConnectManager : MonoBehaviour {
         // request is sent.
         js.AddField("pos", "red_packet");
         var eventKay = Constant.GetEventKay();
-        js.AddField("type", "ad");
+        js.AddField("type", Constant.ConditionType.ad);
         js.AddField("handler", eventKay);
         Handlers.AddStaticListener(eventKay, (s) => { ShowRedEnvelopeVideoSuccessCallback(s); }, (s) => { ShowRedEnvelopeVideoFailCallback(s); },js);
         SentManager.GetInstance().ADVideo(js);
@@ -766,7 +766,7 @@ public class ConnectManager : MonoBehaviour {
         JSONObject js = new JSONObject();
         js.AddField("pos", pos);
         var eventKay = Constant.GetEventKay();
-        js.AddField("type", "ad");
+        js.AddField("type", Constant.ConditionType.ad);
         js.AddField("handler", eventKay);
         Handlers.AddStaticListener(eventKay, (s) => { DoItWatchAdVideoSuccessCallback(s); }, (s) => { DoItWatchAdVideoFailCallback(s); },js);
         SentManager.GetInstance().ADVideo(js);
@@ -789,7 +789,7 @@ public class ConnectManager : MonoBehaviour {
         JSONObject js = new JSONObject();
         js.AddField("pos", pos);
         var eventKay = Constant.GetEventKay();
-        js.AddField("type", "ad");
+        js.AddField("type", Constant.ConditionType.ad);
         js.AddField("handler", eventKay);
         Handlers.AddStaticListener(eventKay, (s) => { TaskVideoSuccessCallback(s); }, (s) => { TaskVideoFailCallback(s); }, js);
         SentManager.GetInstance().ADVideo(js);
@@ -842,7 +842,7 @@ public class ConnectManager : MonoBehaviour {
         JSONObject js = new JSONObject();
         js.AddField("pos", "prompt");
         var eventKay = Constant.GetEventKay();
-        js.AddField("type", "ad");
+        js.AddField("type", Constant.ConditionType.ad);
         js.AddField("handler", eventKay);
         Handlers.AddStaticListener(eventKay, (s) => { PromptVideoSuccessCallback(s); }, (s) => { PromptVideoFailCallback(s); }, js);
         SentManager.GetInstance().ADVideo(js);
@@ -872,7 +872,7 @@ public class ConnectManager : MonoBehaviour {
         JSONObject js = new JSONObject();
         js.AddField("pos", pos);
         var eventKay = Constant.GetEventKay();
-        js.AddField("type", "ad");
+        js.AddField("type", Constant.ConditionType.ad);
         js.AddField("handler", eventKay);
         Handlers.AddStaticListener(eventKay, (s) => { MorePlayVideoSuccessCallback(s); }, (s) => { MorePlayVideoFailCallback(s); }, js);
         SentManager.GetInstance().ADVideo(js);
@@ -915,7 +915,7 @@ public class ConnectManager : MonoBehaviour {
     {
         page = mPage;
         Debug.Log("-----------LoadWithdrawalsRecord------- page "+ page);
-        string url = "pay/history";
+        string url = Constant.PAYHISTORY;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { LoadWithdrawalsRecordSuccessCallback(s); }, (s) => { LoadWithdrawalsRecordFailCallback(s); });
@@ -961,7 +961,7 @@ public class ConnectManager : MonoBehaviour {
 
     public void LoadPayList()
     {
-        string url = "pay/list";
+        string url = Constant.PAYLIST;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { LoadPayListSuccessCallback(s); }, (s) => { LoadPayListFailCallback(s); });
@@ -991,7 +991,7 @@ public class ConnectManager : MonoBehaviour {
 	public void PayStart(int id)
 	{
         Debug.Log("-------------------------PayStart-id " + id);
-		string url = "pay/start";
+		string url = Constant.PAYSTART;
 		JSONObject js = new JSONObject();
 		var eventKay = Constant.GetEventKay();
 		Handlers.AddStaticListener(eventKay, (s) => { PayStartSuccessCallback(s); }, (s) => { PayStartFailCallback(s); });
@@ -1031,7 +1031,7 @@ public class ConnectManager : MonoBehaviour {
     /// </summary>
     public void RewardADConfig(string pos)
     {
-        string url = "reward/ad";
+        string url = Constant.REWARD_AD_CONFIG;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         Handlers.AddStaticListener(eventKay, (s) => { RewardADConfigSuccessCallback(s); }, (s) => { RewardADConfigFailCallback(s); });
@@ -1068,7 +1068,7 @@ public class ConnectManager : MonoBehaviour {
     /// <param name="reward_key"></param>
     public void Reward(string pos, string reward_key = null)
     {
-        string url = "reward";
+        string url = Constant.REWARD;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         js.AddField("handler", eventKay);
@@ -1128,7 +1128,7 @@ public class ConnectManager : MonoBehaviour {
     public void RewardAD(string pos,string reward_key=null)
     {
         Debug.Log("------------------------RewardAD- pos - " + pos);
-        string url = "rewardad";
+        string url = Constant.REWARDAD;
         JSONObject js = new JSONObject();
         var eventKay = Constant.GetEventKay();
         js.AddField("handler", eventKay);

@@ -64,14 +64,14 @@ public class SentManager : MonoBehaviour
     public static void RemoveCount(string pos)
     {
         Debug.Log("---------------RemoveCount" + pos);
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("removeCount", pos);
     }
     //任务跳转
     public static void TaskJump(string action_type, string action, string pos, string conditionType = null)
     {
         Debug.Log("---------------TaskJump   " + action_type + "   " + action + "   " + pos);
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         JSONObject jo = new JSONObject();
         jo.AddField("action_type", action_type);
         jo.AddField("action", action);
@@ -95,7 +95,7 @@ public class SentManager : MonoBehaviour
     public void ShowToastMsg(string data)
     {
         Debug.Log("--------------ShowToastMsg-  " + data);
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("showToastMsg", data);
     }
 
@@ -105,13 +105,13 @@ public class SentManager : MonoBehaviour
     /// </summary>
     public String GetUID(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return bridge.CallStatic<String>("getUID", data);
     }
 
     public JSONObject GetConfig()
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         // The native string is parsed as JSON; an empty or non-JSON reply is passed straight to
         // the JSONObject constructor.
         return new JSONObject(bridge.CallStatic<String>("getConfig"));
@@ -119,23 +119,23 @@ public class SentManager : MonoBehaviour
 
     public JSONObject GetUserInfo()
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return new JSONObject(bridge.CallStatic<String>("getUserInfo"));
     }
 
     public String GetUserToken()
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return bridge.CallStatic<String>("getUserToken");
     }
 
     public bool IsAdPermission()
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return bridge.CallStatic<bool>("isAdPermission");
     }
     public bool IsActiveAppAdPermission() {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return bridge.CallStatic<bool>("isActiveAppAdPermission");
     }
 
@@ -159,42 +159,42 @@ public class SentManager : MonoBehaviour
        
         Debug.Log("------------jo " + jo.ToString());
 
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
-        bridge.CallStatic("postMessage", jo.ToString());
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
+        bridge.CallStatic(Constant.ANDOID_METHOD_POST, jo.ToString());
     }
 
     public static void RequestActivePersmission(string pos, string handler)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("requestActivePersmission", pos, handler);
     }
 
     public bool IsLogin()
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return bridge.CallStatic<bool>("isLogin");
     }
 
     public void SetMaxLevel(int level)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("setMaxLevel", level.ToString());
     }
     public void AppExit()
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("appExit");
     }
 
     public void RemoveAccount(string hander)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("removeAccount", hander);
     }
 
     public void LogOut(string hander)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("logOut", hander);
     }
 
@@ -204,49 +204,49 @@ public class SentManager : MonoBehaviour
     public void ShowInsterAd(string data = null)
     {
         Debug.Log("----------------ShowInsterAd");
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("showInsterAd", data);
     }
 
     public void ShowFlowAd(string data)
     {
-       AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+       AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("showFlowAd", data);
     }
 
     public void HideFlowAd(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("hideFlowAd", data);
     }
 
     public void ShowBannerAd(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("showBannerAd", data);
     }
 
     public void HideBannerAd(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("hideBannerAd", data);
     }
 
     public void ShowSplashAd(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("showSplashAd", data);
     }
 
     public void ReportAppLog(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         bridge.CallStatic("reportAppLog", data);
     }
 
     public String IsRedConfig(string data)
     {
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
         return bridge.CallStatic<String>("isRedConfig", data);
     }
 
@@ -265,8 +265,8 @@ public class SentManager : MonoBehaviour
             jo.AddField("params_data", data);
         }
         Debug.Log(jo.ToString());
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
-        bridge.CallStatic("postMessage", jo.ToString());
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
+        bridge.CallStatic(Constant.ANDOID_METHOD_POST, jo.ToString());
     }
 
     /// <summary>
@@ -284,8 +284,8 @@ public class SentManager : MonoBehaviour
             jo.AddField("params_data", data);
         }
         Debug.Log(jo.ToString());
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
-        bridge.CallStatic("postMessage", jo.ToString());
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
+        bridge.CallStatic(Constant.ANDOID_METHOD_POST, jo.ToString());
     }
 
     public void LoginWX(JSONObject data)
@@ -296,8 +296,8 @@ public class SentManager : MonoBehaviour
         {
             jo.AddField("params_data", data);
         }
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
-        bridge.CallStatic("postMessage", jo.ToString());
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
+        bridge.CallStatic(Constant.ANDOID_METHOD_POST, jo.ToString());
     }
 
     /// <summary>
@@ -324,8 +324,8 @@ public class SentManager : MonoBehaviour
         }
         Debug.Log("url " + url);
         Debug.Log("jo " + jo.ToString());
-        AndroidJavaClass bridge = new AndroidJavaClass("com.meltadex.game.pjds.UnityBridge");
-        bridge.CallStatic("postMessage", jo.ToString());
+        AndroidJavaClass bridge = new AndroidJavaClass(Constant.ANDROIDCLASS);
+        bridge.CallStatic(Constant.ANDOID_METHOD_POST, jo.ToString());
     }
 
     public void GetImage(string url)//获取图片

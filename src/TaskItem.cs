@@ -125,7 +125,7 @@ public class TaskItem : MonoBehaviour
                         switch (action)
                         {
                             case "movie_ad":
-                                SentManager.TaskJump(action_type, action, pos, "special");
+                                SentManager.TaskJump(action_type, action, pos, Constant.ConditionType.special);
                                 break;
                             case "permission_task":
                                 SentManager.TaskJump(action_type, action, pos, null);

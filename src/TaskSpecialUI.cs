@@ -34,7 +34,7 @@ public class TaskSpecialUI : MonoBehaviour
                 // jump happens.
                 if (Constant.IsNullStr(taskData["tips"].str))
                 {
-                    SentManager.TaskJump(taskData["config"]["action_type"].str, taskData["config"]["action"].str, taskData["pos"].str,"special");
+                    SentManager.TaskJump(taskData["config"]["action_type"].str, taskData["config"]["action"].str, taskData["pos"].str,Constant.ConditionType.special);
                 }
                 else
                 {
