@@ -37,10 +37,10 @@ public class GameMain : MonoBehaviour
 
     private Text rmbText;//现金文本
     private Text diamondText;//钻石文本
-    private bool isFastLoad = true;//是否是进入游戏第一次加载
+    private bool isFirstLoad = true;//是否是进入游戏第一次加载
     private string version = "1.2";//游戏版本号
     private float moveTime = 0.1f;//移动时间
-    private float tile_distance = 0.5f;//碎片吸附距离
+    private float tile_distance = Constant.TILE_DISTANCE_MAX;//碎片吸附距离
     public GameObject taskRedDot;//任务红点
     private int stage = 1;//关卡
     private int level = 1;//第几关
@@ -564,7 +564,7 @@ public class GameMain : MonoBehaviour
         Debug.Log("  ------------  OnLoadBundlesComplete ");
         // Only the first bundle load builds the model and closes the loading screen. Later reloads
         // for upcoming levels only refresh data.
-        if (isFastLoad)
+        if (isFirstLoad)
         {//使用刷新model进入游戏，因为model使用的texture都在bundle中在reset之前要载入，使用model.reset刷新进入游戏
             Debug.Log("  ------------  OnLoadBundlesComplete ");
             DataManager.GetInstance();
@@ -572,8 +572,8 @@ public class GameMain : MonoBehaviour
             GameCtrl.GetInstance().CloseLoadingUI();
             GameCtrl.GetInstance().CloseSuccessUI();
         }
-        if (isFastLoad)
-            isFastLoad = false;
+        if (isFirstLoad)
+            isFirstLoad = false;
 
 
     }
@@ -632,7 +632,7 @@ public class GameMain : MonoBehaviour
     public void RefreshGameData(JSONObject jo)
     {
         userGameData = jo;
-        if (isFastLoad)
+        if (isFirstLoad)
         {
             // Stage is taken from the server only on the first load. Later refreshes keep the
             // stage advanced locally.
@@ -689,7 +689,7 @@ public class GameMain : MonoBehaviour
         RefreshNextRedEnvelopeLevelText();
         // Snap radius in world units: the level's suction value times 0.4658475 times 0.01. For
         // example, a suction of 100 gives 0.4658475.
-        tile_distance = DataManager.GetSuction(LevelDataIndex)  *0.4658475f*0.01f;
+        tile_distance = DataManager.GetSuction(LevelDataIndex)  *Constant.PIXELRATE*0.01f;
 
         tileDistanceArray = new float[tileArray.Length / 2];//碎片之间配对数距离
         //整理游戏碎片数组---将两两一样的放在两个数组内(元素是一样的内存位置)---碎片配对
@@ -794,7 +794,7 @@ public class GameMain : MonoBehaviour
         {
             // Hints the first pair that is apart and sits in different top-level groups. If every
             // pair is done, nothing moves.
-            if (Vector3.Distance(mainTileArray[i].transform.position, mainTileArray[i].twinsTile.transform.position) > 0.01f && Constant.GetTopPart(mainTileArray[i].transform) != Constant.GetTopPart(mainTileArray[i].twinsTile.transform))
+            if (Vector3.Distance(mainTileArray[i].transform.position, mainTileArray[i].twinsTile.transform.position) > Constant.TILE_DISTANCE_MIN && Constant.GetTopPart(mainTileArray[i].transform) != Constant.GetTopPart(mainTileArray[i].twinsTile.transform))
             {
                 TileMoveTo2(mainTileArray[i], mainTileArray[i].twinsTile);//模型1动
                 break;
@@ -1005,7 +1005,7 @@ public class GameMain : MonoBehaviour
             // A pair snaps only inside the suction radius. The lower bound of 0.01 skips pairs
             // that already coincide, matching the tolerance used by CheckSuccess and the merge
             // test.
-            if (m <= tile_distance && m > 0.01f)
+            if (m <= tile_distance && m > Constant.TILE_DISTANCE_MIN)
             {
                 num++;
                 quality1 = drageT1.transform.parent.GetComponent<RectTransform>().rect.width * drageT1.transform.parent.GetComponent<RectTransform>().rect.height;
@@ -1061,7 +1061,7 @@ public class GameMain : MonoBehaviour
                     Debug.Log("t1 - t2 " + (t1.transform.position - t2.transform.position).magnitude);
                     // If the target moved during the tween, the move is repeated until the tiles
                     // meet within 0.01.
-                    if ((t1.transform.position - t2.transform.position).magnitude > 0.01f)
+                    if ((t1.transform.position - t2.transform.position).magnitude > Constant.TILE_DISTANCE_MIN)
                     {
                         TileMoveTo2(t1, t2, onComplete);
                         return;
@@ -1078,7 +1078,7 @@ public class GameMain : MonoBehaviour
                     m = (t1.transform.position - t2.transform.position).magnitude;
                     tileDistanceArray[int.Parse(t1.numName) - 1] = m;
                     //碎片融合
-                    if (GameModeState == GameMode.lockDonePart && m < 0.01f)
+                    if (GameModeState == GameMode.lockDonePart && m < Constant.TILE_DISTANCE_MIN)
                     {
                         Constant.MergePart(model.transform, Constant.GetTopPart(t2.transform), Constant.GetTopPart(t1.transform));
                     }
@@ -1132,7 +1132,7 @@ public class GameMain : MonoBehaviour
                     tileDistanceArray[int.Parse(t1.numName) - 1] = m;
                     //碎片融合
 
-                    if (GameModeState == GameMode.lockDonePart && m < 0.01f)
+                    if (GameModeState == GameMode.lockDonePart && m < Constant.TILE_DISTANCE_MIN)
                     {
                         // Uses the effect position stored for this pair of parts. If none is
                         // played, the effect is placed between the two part centres, weighted by
@@ -1211,7 +1211,7 @@ public class GameMain : MonoBehaviour
         Tile[] ts = t.transform.parent.GetComponentsInChildren<Tile>();
         foreach (Tile item in ts)
         {
-            if (item.GetTwinsTileDistance() > 0.01f)
+            if (item.GetTwinsTileDistance() > Constant.TILE_DISTANCE_MIN)
             {
                 return false;
             }
@@ -1228,7 +1228,7 @@ public class GameMain : MonoBehaviour
         for (int i = 0; i < tileDistanceArray.Length; i++)
         {
             str += tileDistanceArray[i] + ",";
-            if (tileDistanceArray[i] < 0.01f)
+            if (tileDistanceArray[i] < Constant.TILE_DISTANCE_MIN)
                 successNum++;
         }
         switch (GameModeState)
