@@ -166,21 +166,18 @@ public static class Constant
         // on byte.Parse.
         hex = hex.Replace("0x", string.Empty);
         hex = hex.Replace("#", string.Empty);
-        // Alpha starts at 255, so a six-digit string yields an opaque colour; only an eight-digit
+        // Alpha starts at 1, so a six-digit string yields an opaque colour; only an eight-digit
         // string overrides it.
-        byte a = 255;
-        float r = a / 255f;
-        float g = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber) / 255f;
-        float b = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber) / 255f;
-        float d = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f;
+        float a = 1f;
+        float r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber) / 255f;
+        float g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber) / 255f;
+        float b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f;
         if (hex.Length == 8)
         {
-            r = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber) / 255f;
+            a = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber) / 255f;
         }
-        // Arguments are red, green, blue, alpha despite the local names: g, b, d hold the first
-        // three bytes and r holds alpha. "FF8000" gives (1, 0.502, 0, 1); "FF800080" gives alpha
-        // 0.502.
-        return new Color(g, b, d, r);
+        // "FF8000" gives (1, 0.502, 0, 1); "FF800080" gives alpha 0.502.
+        return new Color(r, g, b, a);
     }
     public static string TimeStampToDateString(string timeStamp)
     {
