@@ -87,7 +87,7 @@ public class ConnectManager : MonoBehaviour {
     /// <param name="ags"></param>
     public void OnMessageReceive(params object[] ags) {
         var jo = new JSONObject((string)ags[0]);
-        Handlers hs = new Handlers();
+        Handlers hs;
         if (eventDictionary.TryGetValue(jo["handler"].str, out hs)) {
             // Ad, ad-setting, share and special requests must first be confirmed with
             // condition/update. Their callbacks run only after that confirmation succeeds. If it

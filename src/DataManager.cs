@@ -156,16 +156,14 @@ public class DataManager
 
     public static bool GetList(string key, out List<List<string>> outlist)
     {
-        bool bflag = all.TryGetValue(key + Global.GetLanguage(), out outlist);
-        return bflag;
+        return all.TryGetValue(key + Global.GetLanguage(), out outlist);
     }
 
     public static string GetErrorData(string code)
     {
         int findInt = 0;
         List<List<string>> outlist;
-        bool bflag = all.TryGetValue("errorData", out outlist);
-        if (!bflag)
+        if (!all.TryGetValue("errorData", out outlist))
             return null;
         // Row 0 is the header. Scanning stops at the first row whose column count differs from it,
         // so a short trailing line ends the table.

@@ -378,20 +378,20 @@ public class GameCtrl : MonoBehaviour {
         TaskCompleteUI.SetActive(false);
     }
 
-    private int currentMenuStatus;
+    private MenuStatus currentMenuStatus;
 
     //从一个页面切换到另一个页面的时候先关闭当前的
     private void CloseCurrentMenu()
     {
         switch (currentMenuStatus)
         {
-            case (int) MenuStatus.HOME:
+            case MenuStatus.HOME:
                 CloseHomeUI();
                 break;
-            case (int) MenuStatus.TASK:
+            case MenuStatus.TASK:
                 CloseTaskUI();
                 break;
-            case (int) MenuStatus.MYINFO:
+            case MenuStatus.MYINFO:
                 CloseMyInfoUI();
                 break;
         }
@@ -402,7 +402,7 @@ public class GameCtrl : MonoBehaviour {
     {
         CloseCurrentMenu();
         taskUI.SetActive(true);
-        currentMenuStatus = (int) MenuStatus.TASK;
+        currentMenuStatus = MenuStatus.TASK;
         taskBtn.GetComponent<Image>().sprite = taskBtnImgH;
     }
 
@@ -417,7 +417,7 @@ public class GameCtrl : MonoBehaviour {
     {
         CloseCurrentMenu();
         gameMenuUI.SetActive(true);
-        currentMenuStatus = (int) MenuStatus.HOME;
+        currentMenuStatus = MenuStatus.HOME;
         homeBtn.GetComponent<Image>().sprite = homeBtnImgH;
     }
 
@@ -433,7 +433,7 @@ public class GameCtrl : MonoBehaviour {
         ConnectManager.GetInstance().LoadPayList();
         CloseCurrentMenu();
         myInfoUI.SetActive(true);
-        currentMenuStatus = (int) MenuStatus.MYINFO;
+        currentMenuStatus = MenuStatus.MYINFO;
         myInfoBtn.GetComponent<Image>().sprite = myInfoBtnImgH;
     }
     

@@ -383,8 +383,7 @@ public class SentManager : MonoBehaviour
     /// </summary>
     IEnumerator LoadObjFromLocal(Action<Sprite> onComplete, string path, string name)
     {
-        string url = null;
-        url = "file://" + path + "/" + name;
+        string url = "file://" + path + "/" + name;
 
         WWW w = new WWW(url);
         yield return w;

@@ -53,7 +53,7 @@ public class TaskItem : MonoBehaviour
         info.text = jo["remark"].str;
         // totalCount of 0 gives a division by zero in float, so the slider gets NaN or infinity
         // rather than an exception.
-        progress.value = (float)count / (float)totalCount;
+        progress.value = (float)count / totalCount;
         progressText.text = count + "/" + totalCount;
         numText.text = "x" + jo["reward"]["diamond"].ToString();
         status = int.Parse(jo["status"].ToString());

@@ -91,11 +91,11 @@ public class WithdrawUI : MonoBehaviour
 
     private void Start()
     {
-        Debug.Log("    f " + (float)Screen.height / (float)Screen.width);
+        Debug.Log("    f " + (float)Screen.height / Screen.width);
         // Height over width, e.g. 2340x1080 gives 2.17. Above 1.8 the cells narrow to 260.
-        if ((float)Screen.height / (float)Screen.width > 1.8f)
+        if ((float)Screen.height / Screen.width > 1.8f)
         {
-            Debug.Log("    r " + (float)Screen.height / (float)Screen.width);
+            Debug.Log("    r " + (float)Screen.height / Screen.width);
             rmbList1.GetComponent<GridLayoutGroup>().cellSize = new Vector2(260, 164);
             rmbList2.GetComponent<GridLayoutGroup>().cellSize = new Vector2(260, 164);
         }
@@ -105,7 +105,7 @@ public class WithdrawUI : MonoBehaviour
             rmbList2.GetComponent<GridLayoutGroup>().cellSize = new Vector2(281, 164);
         }
         // Below 1.4, e.g. 2048x1536 gives 1.33, the panels shrink to 75%.
-        if ((float)Screen.height / (float)Screen.width < 1.4f)
+        if ((float)Screen.height / Screen.width < 1.4f)
         {
             userInfoPanel.GetComponent<RectTransform>().localScale = Vector3.one * 0.75f;
             rmbList1.transform.parent.GetComponent<RectTransform>().localScale = Vector3.one * 0.75f;
